@@ -1,0 +1,78 @@
+using UnityEngine;
+using TMPro;
+using System.Collections.Generic;
+
+public class ResolutionDropdown : MonoBehaviour {
+
+    public TMP_Dropdown resolutionDropdown;
+
+    /// <summary>
+    /// Slot 5 is reserved for the current resolution when it is not among the first five preset
+    /// sizes.
+    /// </summary>
+    int[] listofWidths = new int[6] { 800, 1280, 1366, 1600, 1920, 0 };
+    int[] listofHeights = new int[6] { 600, 720, 768, 900, 1080, 0 };
+
+    // Use this for initialization
+    void Start () {
+
+        resolutionDropdown.ClearOptions();
+
+        List<string> possibleResolutions = new List<string>();
+
+        foreach(Resolution i in Screen.resolutions)
+        {
+            // Only presets the display reports are listed, so dropdown indices can drift from
+            // array indices when some are unsupported or repeated across refresh rates.
+            for (int j = 0; j < listofWidths.Length - 1; j++)
+            {
+                if (i.width == listofWidths[j] && i.height == listofHeights[j])
+                {
+                    string res = i.width + " x " + i.height;
+                    possibleResolutions.Add(res);
+                }
+            }
+        } 
+
+        bool index = false;
+        int value = 0;
+        for(int i = 0; i < listofWidths.Length - 1; i++)
+        {
+            // Matches on width alone; e.g. 1920x1200 would match the 1920 preset.
+            if(Screen.currentResolution.width == listofWidths[i])
+            {
+                resolutionDropdown.value = i;
+                value = i;
+                index = true;
+                break;
+            }
+        }
+
+        if(!index)
+        {
+            this.listofWidths[5] = Screen.currentResolution.width;
+            this.listofHeights[5] = Screen.currentResolution.height;
+
+            string res = listofWidths[5] + " x " + listofHeights[5];
+            possibleResolutions.Add(res);
+            resolutionDropdown.value = 5;
+
+        }
+
+        resolutionDropdown.AddOptions(possibleResolutions);
+
+        // Overrides the earlier value assignments; a resolution added to slot 5 still ends up
+        // showing index 0.
+        resolutionDropdown.value = value;
+
+        resolutionDropdown.RefreshShownValue();
+	}
+	
+    public void SetResolution()
+    {
+        // Index into the parallel arrays by dropdown position, keeping the current fullscreen
+        // mode.
+        Screen.SetResolution(listofWidths[resolutionDropdown.value], listofHeights[resolutionDropdown.value], Screen.fullScreen);
+        Debug.Log("e");
+    }
+}
