@@ -38,8 +38,8 @@ public class ResolutionDropdown : MonoBehaviour {
         int value = 0;
         for(int i = 0; i < listofWidths.Length - 1; i++)
         {
-            // Matches on width alone; e.g. 1920x1200 would match the 1920 preset.
-            if(Screen.currentResolution.width == listofWidths[i])
+            // Matches width and height; any other size goes to slot 5.
+            if(Screen.currentResolution.width == listofWidths[i] && Screen.currentResolution.height == listofHeights[i])
             {
                 resolutionDropdown.value = i;
                 value = i;
@@ -56,13 +56,13 @@ public class ResolutionDropdown : MonoBehaviour {
             string res = listofWidths[5] + " x " + listofHeights[5];
             possibleResolutions.Add(res);
             resolutionDropdown.value = 5;
+            value = 5;
 
         }
 
         resolutionDropdown.AddOptions(possibleResolutions);
 
-        // Overrides the earlier value assignments; a resolution added to slot 5 still ends up
-        // showing index 0.
+        // Set again once the options exist, so a resolution added to slot 5 is the one shown.
         resolutionDropdown.value = value;
 
         resolutionDropdown.RefreshShownValue();

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlatformController : MonoBehaviour {
+
+    public bool enabledToStart;
+}

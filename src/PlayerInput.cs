@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerInput : MonoBehaviour {
+
+    public static bool readyToMove, playerView;
+}
