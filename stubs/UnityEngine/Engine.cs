@@ -59,6 +59,9 @@ namespace UnityEngine
             Screen.Reset();
             PlayerPrefs.Reset();
             Application.quitRequested = false;
+            Cursor.lockState = CursorLockMode.None;
+            Cursor.visible = true;
+            QualitySettings.vSyncCount = 0;
         }
 
         internal static void Say(string text)
