@@ -94,7 +94,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            foreach (Component c in gameObject.components.ToArray()) Engine.Call(c, methodName);
+            foreach (MonoBehaviour b in gameObject.components.OfType<MonoBehaviour>().ToArray()) Engine.Call(b, methodName);
         }
     }
 
