@@ -22,6 +22,7 @@ public class Manager : MonoBehaviour
 
                 if (manager.gameObject != this.gameObject) {
                     Destroy(this.gameObject);
+                    return;
                 }
             }
         }
@@ -41,8 +42,10 @@ public class Manager : MonoBehaviour
     }
 
     IEnumerator InvokeRealTimeHelper(string functionName) {
-        // Waits until the intro clip has played to its end.
-        while (source.clip.length - source.time > 0) {
+        // Waits a frame for the intro to start, then until it has played to its end (its time
+        // goes back to 0 there, so only isPlaying tells).
+        yield return null;
+        while (source.isPlaying) {
             yield return null;
         }
 

@@ -12,6 +12,8 @@ public class ResolutionDropdown : MonoBehaviour {
     /// </summary>
     int[] listofWidths = new int[6] { 800, 1280, 1366, 1600, 1920, 0 };
     int[] listofHeights = new int[6] { 600, 720, 768, 900, 1080, 0 };
+    // The slot of the arrays above that each dropdown entry stands for.
+    List<int> slots = new List<int>();
 
     // Use this for initialization
     void Start () {
@@ -22,14 +24,15 @@ public class ResolutionDropdown : MonoBehaviour {
 
         foreach(Resolution i in Screen.resolutions)
         {
-            // Only presets the display reports are listed, so dropdown indices can drift from
-            // array indices when some are unsupported or repeated across refresh rates.
+            // Only presets the display reports are listed, each once however many refresh rates
+            // it comes at; slots keeps the array index of each entry.
             for (int j = 0; j < listofWidths.Length - 1; j++)
             {
-                if (i.width == listofWidths[j] && i.height == listofHeights[j])
+                if (i.width == listofWidths[j] && i.height == listofHeights[j] && !slots.Contains(j))
                 {
                     string res = i.width + " x " + i.height;
                     possibleResolutions.Add(res);
+                    slots.Add(j);
                 }
             }
         } 
@@ -42,7 +45,7 @@ public class ResolutionDropdown : MonoBehaviour {
             if(Screen.currentResolution.width == listofWidths[i] && Screen.currentResolution.height == listofHeights[i])
             {
                 resolutionDropdown.value = i;
-                value = i;
+                value = slots.IndexOf(i);
                 index = true;
                 break;
             }
@@ -55,8 +58,9 @@ public class ResolutionDropdown : MonoBehaviour {
 
             string res = listofWidths[5] + " x " + listofHeights[5];
             possibleResolutions.Add(res);
+            slots.Add(5);
             resolutionDropdown.value = 5;
-            value = 5;
+            value = slots.Count - 1;
 
         }
 
@@ -70,9 +74,9 @@ public class ResolutionDropdown : MonoBehaviour {
 	
     public void SetResolution()
     {
-        // Index into the parallel arrays by dropdown position, keeping the current fullscreen
-        // mode.
-        Screen.SetResolution(listofWidths[resolutionDropdown.value], listofHeights[resolutionDropdown.value], Screen.fullScreen);
+        // Index into the parallel arrays by the slot of the dropdown's entry, keeping the current
+        // fullscreen mode.
+        Screen.SetResolution(listofWidths[slots[resolutionDropdown.value]], listofHeights[slots[resolutionDropdown.value]], Screen.fullScreen);
         Debug.Log("e");
     }
 }

@@ -52,7 +52,7 @@ public class StageSelectManager : MonoBehaviour {
     public void SceneLoader(Button a)
     {
         // Only stages up to the saved current stage load; later ones play the error sound.
-        if(stages.IndexOf(a) + 1 <= PlayerPrefs.GetInt("currentStage"))
+        if(stages.IndexOf(a) + 1 <= PlayerPrefs.GetInt("currentStage", 1))
         {
             click.Play();
             string level = "1-" + (stages.IndexOf(a) + 1).ToString();

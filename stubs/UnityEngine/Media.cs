@@ -42,14 +42,14 @@ namespace UnityEngine
             Engine.Say("sound: " + Sound);
         }
 
-        // Played time runs in real time and stops at the clip's end, unless it loops.
+        // Played time runs in real time; at the clip's end it goes back to 0, and the sound stops unless it loops.
         internal void Advance(float seconds)
         {
             if (!isPlaying) return;
             time += seconds;
             if (time < clip.length) return;
             if (loop) time -= clip.length;
-            else { time = clip.length; isPlaying = false; }
+            else { time = 0; isPlaying = false; }
         }
     }
 

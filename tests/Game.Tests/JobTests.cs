@@ -224,6 +224,23 @@ public class JobTests
         Assert.Equal("1920 x 1200", Screen.currentResolution.ToString());
     }
 
+    // Entries stand for the sizes they show when the display omits presets or repeats one at another refresh rate.
+    [Fact]
+    public void Resolution_DisplayOmittingAndRepeatingPresets_AppliesTheSizeShown()
+    {
+        Start();
+        Screen.resolutions = new[] { (1280, 720), (1280, 720), (1920, 1200) }.Select(r => new Resolution { width = r.Item1, height = r.Item2 }).ToArray();
+        Screen.currentResolution = Screen.resolutions[2];
+        Host.Wait(0.1f);
+        TMP_Dropdown dropdown = Find("Resolution").GetComponent<TMP_Dropdown>();
+        Assert.Equal(new[] { "1280 x 720", "1920 x 1200" }, dropdown.options);
+        Assert.Equal("1920 x 1200", dropdown.captionText);
+        Host.Click("Resolution", 0);
+        Assert.Equal("1280 x 720", Screen.currentResolution.ToString());
+        Host.Click("Resolution", 1);
+        Assert.Equal("1920 x 1200", Screen.currentResolution.ToString());
+    }
+
     [Fact]
     public void Fullscreen_FlipsAndSlidesKnob_LockedUntilSlideEnds_NextClickSlidesBack()
     {
