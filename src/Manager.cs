@@ -14,12 +14,10 @@ public class Manager : MonoBehaviour
 
         // If another Manager already exists, this new one destroys itself, so the earlier object
         // keeps playing across scenes.
-        Manager[] m = FindObjectsOfType<Manager>();
+        Manager[] managers = FindObjectsOfType<Manager>();
 
-        if (m.Length > 1) {
-            foreach (Manager manager in m) {
-                AudioSource audio = manager.GetComponent<AudioSource>();
-
+        if (managers.Length > 1) {
+            foreach (Manager manager in managers) {
                 if (manager.gameObject != this.gameObject) {
                     Destroy(this.gameObject);
                     return;
