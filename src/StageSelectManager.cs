@@ -29,7 +29,6 @@ public class StageSelectManager : MonoBehaviour {
         {
             // Stage numbers are 1-based, so the third tagged button is stage "1-3".
             int index = stages.IndexOf(s) + 1;
-            string indexString = "1-" + index.ToString();
 
             // Stages beyond saved progress show "!" but stay clickable, so SceneLoader can play
             // the error sound.
@@ -49,13 +48,13 @@ public class StageSelectManager : MonoBehaviour {
 
 	}
 
-    public void SceneLoader(Button a)
+    public void SceneLoader(Button stage)
     {
         // Only stages up to the saved current stage load; later ones play the error sound.
-        if(stages.IndexOf(a) + 1 <= PlayerPrefs.GetInt("currentStage", 1))
+        if(stages.IndexOf(stage) + 1 <= PlayerPrefs.GetInt("currentStage", 1))
         {
             click.Play();
-            string level = "1-" + (stages.IndexOf(a) + 1).ToString();
+            string level = "1-" + (stages.IndexOf(stage) + 1).ToString();
 
             StartCoroutine("LoadSceneAnimation", level);
         }
