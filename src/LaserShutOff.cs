@@ -8,7 +8,7 @@ public class LaserShutOff : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		for (int i = 0; i < visibleItems.Length; i++) {
-			visibleItems [i].SetActive (isVisible ? true : false);
+			visibleItems [i].SetActive (isVisible);
 		}
 	}
 
@@ -18,7 +18,7 @@ public class LaserShutOff : MonoBehaviour {
 	/// </summary>
 	public IEnumerator LaserShutter() {
 		for (int i = 0; i < visibleItems.Length; i++) {
-			visibleItems [i].SetActive (isVisible ? false : true);
+			visibleItems [i].SetActive (!isVisible);
 		}
 
 		isVisible = !isVisible;
