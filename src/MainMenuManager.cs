@@ -77,8 +77,7 @@ public class MainMenuManager : MonoBehaviour {
         buttonsSettingsMenu = settingsMenu.GetComponentsInChildren<Button>();
         buttonsStageMenu = stageMenu.GetComponentsInChildren<Button>();
 
-        GameObject temp = GameObject.Find("EventSystem");
-        eventSystem = temp.GetComponent<EventSystem>();
+        eventSystem = GameObject.Find("EventSystem").GetComponent<EventSystem>();
 
         StartCoroutine("StartSession");
 
@@ -134,8 +133,7 @@ public class MainMenuManager : MonoBehaviour {
         // slide finish first.
         speed = 1.25f;
         yield return new WaitForSeconds(1f);
-        GameObject temp = GameObject.FindGameObjectWithTag("Through");
-        temp.GetComponent<LeverMove>().StartCoroutine("MoveLocation");
+        GameObject.FindGameObjectWithTag("Through").GetComponent<LeverMove>().StartCoroutine("MoveLocation");
     }
 
     public void Settings()
