@@ -37,7 +37,7 @@ public class PauseMenu : MonoBehaviour {
     AudioSource click;
     public AudioMixer BGMMix;
 
-    float timestamp;
+    float savedTimeScale;
 
     bool leaving = false;
 
@@ -119,8 +119,8 @@ public class PauseMenu : MonoBehaviour {
         if (!paused && stateInfo.fullPathHash == hiddenHash)
         {
             // The previous time scale is kept so Resume does not assume 1.
-            timestamp = Time.timeScale;
-            Debug.Log(timestamp);
+            savedTimeScale = Time.timeScale;
+            Debug.Log(savedTimeScale);
             Time.timeScale = 0f;
             paused = true;
 
@@ -163,8 +163,8 @@ public class PauseMenu : MonoBehaviour {
 
         BGMMix.SetFloat("LowPassFreq", 20000f);
         transitionAnim.updateMode = AnimatorUpdateMode.Normal;
-        // Restores the scale saved on pause; calling this before any pause leaves timestamp at 0.
-        Time.timeScale = timestamp;
+        // Restores the scale saved on pause; before any pause it is still 0.
+        Time.timeScale = savedTimeScale;
         eventSystem.SetSelectedGameObject(null);
         paused = false;
 
