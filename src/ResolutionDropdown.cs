@@ -22,22 +22,22 @@ public class ResolutionDropdown : MonoBehaviour {
 
         List<string> possibleResolutions = new List<string>();
 
-        foreach(Resolution i in Screen.resolutions)
+        foreach(Resolution resolution in Screen.resolutions)
         {
             // Only presets the display reports are listed, each once however many refresh rates
             // it comes at; slots keeps the array index of each entry.
             for (int j = 0; j < listofWidths.Length - 1; j++)
             {
-                if (i.width == listofWidths[j] && i.height == listofHeights[j] && !slots.Contains(j))
+                if (resolution.width == listofWidths[j] && resolution.height == listofHeights[j] && !slots.Contains(j))
                 {
-                    string res = i.width + " x " + i.height;
+                    string res = resolution.width + " x " + resolution.height;
                     possibleResolutions.Add(res);
                     slots.Add(j);
                 }
             }
         } 
 
-        bool index = false;
+        bool isPreset = false;
         int value = 0;
         for(int i = 0; i < listofWidths.Length - 1; i++)
         {
@@ -46,12 +46,12 @@ public class ResolutionDropdown : MonoBehaviour {
             {
                 resolutionDropdown.value = i;
                 value = slots.IndexOf(i);
-                index = true;
+                isPreset = true;
                 break;
             }
         }
 
-        if(!index)
+        if(!isPreset)
         {
             this.listofWidths[5] = Screen.currentResolution.width;
             this.listofHeights[5] = Screen.currentResolution.height;
