@@ -14,7 +14,6 @@ public class FullScreenKnob : MonoBehaviour {
     public RectTransform knob;
     float moveDistance = 17.9f;
     AudioSource audio;
-    float startX;
     EventSystem eventSystem;
 
 	// Use this for initialization
